@@ -886,6 +886,11 @@ public class CarController : MonoBehaviour
 	
 	private void AddDownForce(float downF)
 	{
+		if((IsFrontTyreTouchingGround || IsBackTyreTouchingGround) && (currInput == 1 || currInput == -1))
+		{
+			double angle = ((body.transform.localEulerAngles.z - 90) * Mathf.PI) / 180;
+			bodyRigidBody.AddRelativeForce(new Vector2(Mathf.Cos((float)angle) * downF, Mathf.Sin((float)angle) * downF));
+		}
 	}
 	private void AddNos(float thrustVal)
 	{

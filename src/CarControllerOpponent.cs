@@ -348,6 +348,10 @@ public class CarControllerOpponent : MonoBehaviour {
 	}
 
 	public void OnTyreJam() {
+		// Rolling at 4 or more against the pedal with both wheels down jams them; otherwise they spin.
+		canTyreSpin = !(IsFrontTyreTouchingGround && IsBackTyreTouchingGround && Mathf.Abs (bodyRigidBody.velocity.x) >= 4);
+		frontTyreHandler.JamTyre (!canTyreSpin);
+		backTyreHandler.JamTyre (!canTyreSpin);
 	}
 
 	/// <summary>

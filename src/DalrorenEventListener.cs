@@ -30,6 +30,7 @@ public class DalrorenEventListener : DalrorenTouchHandler {
     float                               CLICK_SENSITIVITY_ERROR = 0.1f;
     
     void Start() {
+        OnStart();
     }
 
     protected override void OnTouchStart(Vector3 tapPosition, ScreenTouchType touchType) {   
