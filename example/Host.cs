@@ -89,7 +89,7 @@ public static class Host
         return go;
     }
 
-    // Mouse down on the object's screen point, moved dx pixels over a few frames, then up.
+    // Mouse down on the object's screen point, moved dx pixels over five frames, up on the last.
     static void Tap(GameObject go, float dx)
     {
         Camera cam = Camera.main;
@@ -98,7 +98,7 @@ public static class Host
         Vector3 point = cam.WorldToScreenPoint(go.transform.position);
         EngineHost.SetMouse(point, true);
         EngineHost.Frame();
-        for (int step = 1; dx != 0 && step <= 5; step++)
+        for (int step = 1; dx != 0 && step < 5; step++)
         {
             EngineHost.SetMouse(point + new Vector3(dx * step / 5, 0, 0), true);
             EngineHost.Frame();

@@ -1,38 +1,64 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MainMenuTests : GameTest
 {
     [Fact]
-    public void FirstStartWritesTheGameDataAndTheHudShowsIt()
+    public void M1_FirstStartWritesTheGameDataAndTheHudShowsIt()
     {
-        EngineHost.RegisterScene("MainMenuScene", () =>
-        {
-            GameObject root = Make("SceneRoot");
-            Configration config = root.AddComponent<Configration>();
-            HudHandler hud = root.AddComponent<HudHandler>();
-            hud.config = config;
-            hud.coinsTxt = Make("CoinsText", root).AddComponent<tk2dTextMesh>();
-            hud.starsTxt = Make("StarsText", root).AddComponent<tk2dTextMesh>();
-        });
+        Configration c = Config;
+        Assert.Equal("1000", Text("CoinsText"));
+        Assert.Equal("0", Text("StarsText"));
+        Assert.Equal(10, c.GetThemeMaxIndex());
+        Assert.Equal(new[] { 0, 1, 1 }, new[] { c.GetCarLockedStatus(1), c.GetCarLockedStatus(2), c.GetCarLockedStatus(10) });
+        Assert.Equal(new[] { 0, 100000, 900000 }, new[] { c.GetCarMoneyValue(1), c.GetCarMoneyValue(2), c.GetCarMoneyValue(10) });
+        Assert.Equal(1580, c.GetCarTotalGameStars(10));
+        Assert.Equal(new[] { 0, 1 }, new[] { c.GetThemeLockedStatus(1), c.GetThemeLockedStatus(2) });
+        Assert.Equal(new[] { 25000, 120 }, new[] { c.GetThemeMoneyValue(2), c.GetThemeStarsRequired(2) });
+        Assert.Equal(36, c.GetStageMaxIndex(10));
+        Assert.Equal(new[] { 0, 1 }, new[] { c.GetStageLockedStatus(3, 1), c.GetStageLockedStatus(3, 2) });
+        Assert.StartsWith("1,2,1,1,2", c.GetTerrainValue(1, 1));
+    }
+
+    [Fact]
+    public void M1_UpgradeTablesGrowStepByStepInValueAndCost()
+    {
+        Configration c = Config;
+        Assert.Equal(10, c.GetCarMaxUpgradeIndex(1, Configration.UpgradeType.Engine));
+        Assert.Equal(15, c.GetCarMaxUpgradeIndex(9, Configration.UpgradeType.DownForce));
+        Assert.Equal(3600f, c.GetValue(1, Configration.UpgradeType.Engine, 0));
+        Assert.Equal(3630f, c.GetValue(1, Configration.UpgradeType.Engine, 1), 2);
+        Assert.Equal(3900f, c.GetValue(1, Configration.UpgradeType.Engine, 10), 1);
+        // Each step costs the last plus multiplier x base x step: 5000, then 5000 + 1.5 x 1000 x 1.
+        Assert.Equal(new[] { 5000, 6500, 9500 }, new[] { 0, 1, 2 }.Select(i => c.GetUpgradeMoney(1, Configration.UpgradeType.Engine, i)));
+    }
+
+    [Fact]
+    public void M1_LaterStartsKeepWhatThePlayerUnlockedAndEarned()
+    {
+        Configration c = Config;
+        c.SetThemeLockedStatus(2, 0);
+        c.SetStageLockedStatus(1, 2, 0);
+        c.SetCarLockedStatus(2, 0);
+        c.SetMoneyInLot(77);
+        SetStatic(typeof(Configration), "canInitiate", true);
         EngineHost.LoadScene("MainMenuScene");
         EngineHost.Frame();
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { Config.GetThemeLockedStatus(2), Config.GetStageLockedStatus(1, 2), Config.GetCarLockedStatus(2) });
+        Assert.Equal("77", Text("CoinsText"));
+    }
 
-        Configration c = GameObject.Find("SceneRoot").GetComponent<Configration>();
-        Assert.Equal("1000", GameObject.Find("CoinsText").GetComponent<tk2dTextMesh>().text);
-        Assert.Equal("0", GameObject.Find("StarsText").GetComponent<tk2dTextMesh>().text);
-        Assert.Equal(10, c.GetThemeMaxIndex());
-        Assert.Equal(0, c.GetCarLockedStatus(1));
-        Assert.Equal(1, c.GetCarLockedStatus(2));
-        Assert.Equal(100000, c.GetCarMoneyValue(2));
-        Assert.Equal(120, c.GetCarTotalGameStars(2));
-        Assert.Equal(10, c.GetCarMaxUpgradeIndex(1, Configration.UpgradeType.Engine));
-        Assert.Equal(3600f, c.GetValue(1, Configration.UpgradeType.Engine, 0));
-        Assert.Equal(0, c.GetThemeLockedStatus(1));
-        Assert.Equal(1, c.GetThemeLockedStatus(2));
-        Assert.Equal(25000, c.GetThemeMoneyValue(2));
-        Assert.Equal(36, c.GetStageMaxIndex(10));
-        Assert.Equal(0, c.GetStageLockedStatus(3, 1));
-        Assert.Equal(1, c.GetStageLockedStatus(3, 2));
+    [Fact]
+    public void M1_MoneyAndUpgradeLevelsHaveTheirBounds()
+    {
+        Configration c = Config;
+        Assert.Equal(-1, c.AddMoneyInLot(-1001));
+        Assert.Equal(1000, c.GetMoneyInLot());
+        Assert.Equal(0, c.AddMoneyInLot(-1000));
+        c.SetCarUpgradeIndex(1, Configration.UpgradeType.Nitro, 99);
+        Assert.Equal(10, c.GetCartUpgradeIndex(1, Configration.UpgradeType.Nitro));
+        Assert.Equal(1, c.GetCurrCar());
+        Assert.Equal(1, c.GetGameDifficultyLevel());
     }
 }
