@@ -228,6 +228,7 @@ public class MenuJobsTests : GameTest
     [Fact]
     public void M17_PressScalesReleaseOverClicksAndDraggingOffDropsBoth()
     {
+        Assert.True(Input.multiTouchEnabled);
         Vector3 hint = Camera.main.WorldToScreenPoint(Find("Hint").transform.position);
         EngineHost.SetMouse(hint, true);
         EngineHost.Frame();

@@ -102,7 +102,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static Touch GetTouch(int index) { return touches[index]; }
 
-        internal static void Reset() { keysDown.Clear(); mouseDown = false; mousePosition = Vector3.zero; }
+        internal static void Reset() { keysDown.Clear(); mouseDown = false; mousePosition = Vector3.zero; multiTouchEnabled = false; }
     }
 
     public static class Screen
