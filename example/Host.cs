@@ -37,7 +37,7 @@ public static class Host
     /// <summary>Runs one typed command and gives back what it prints.</summary>
     public static string Execute(string line)
     {
-        string[] args = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] args = line.Split('#')[0].Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         if (args.Length == 0) return string.Empty;
         try
         {
