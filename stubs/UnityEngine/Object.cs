@@ -126,6 +126,7 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        internal bool onEnabled;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
