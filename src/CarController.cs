@@ -817,13 +817,13 @@ public class CarController : MonoBehaviour
 		float val = 0;
 		float lessest = 0;
 		float nearestBack = -10000000;
-		float neartestFront = -10000000;
+		float neartestFront = 10000000;
 		
 		foreach(CarControllerOpponent carCtrl in carCtrlOpponentArr)
 		{
 			val = (carCtrl.body.position.x - body.position.x);
 			
-			if(!carCtrl.body.GetComponent<OpponentOnRenderer>().isVisible && val >= 0 && neartestFront < val )
+			if(!carCtrl.body.GetComponent<OpponentOnRenderer>().isVisible && val >= 0 && neartestFront > val )
 			{
 				neartestFront = val;
 			}
@@ -834,7 +834,7 @@ public class CarController : MonoBehaviour
 			}
 		}
 		
-		if(neartestFront != -10000000)
+		if(neartestFront != 10000000)
 		{
 			metersInfront.text = ((int)neartestFront + " m >>");
 		}

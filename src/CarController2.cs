@@ -169,6 +169,7 @@ public class CarController2 : MonoBehaviour {
 		if (IsFrontTyreTouchingGround || IsBackTyreTouchingGround) {
 			double angle = ((body.transform.localEulerAngles.z*Mathf.PI) / 180);
 			Vector3 force = new Vector2(Mathf.Cos((float)angle) * forwardThrust, Mathf.Sin((float)angle) * forwardThrust);
+			body.GetComponent<Rigidbody>().AddForce(force);
 		}
 	}
 }

@@ -122,7 +122,7 @@ public class ComponentTests : GameTest
         Assert.Equal(3, car.wheelSpriteArr[1].position.x);
         car.OnAccel();
         EngineHost.Frame();
-        Assert.True(body.angularVelocity.z > 0);
+        Assert.Equal(4, body.angularVelocity.z, 3);
         car.StartCoroutine(car.AssignNosThrustValue(1));
         EngineHost.RunFrames(60);
         Assert.True(body.velocity.x > 10);
@@ -144,9 +144,14 @@ public class ComponentTests : GameTest
         car.hingeBack.gameObject.AddComponent<CollisionHandler>();
         EngineHost.Frame();
         Assert.Equal(2, car.body.GetComponent<Rigidbody>().maxAngularVelocity);
+        car.body.Rotate(0, 0, 90);
+        EngineHost.Collide(car.hingeFront.gameObject, car.gameObject, true);
         car.OnAccel();
         EngineHost.Frame();
-        Assert.True(car.hingeFront.GetComponent<Rigidbody>().angularVelocity.z < 0);
+        Assert.Equal(-20, car.hingeFront.GetComponent<Rigidbody>().angularVelocity.z, 3);
+        Assert.Equal(2, car.body.GetComponent<Rigidbody>().angularVelocity.z, 3);
+        Assert.True(car.body.GetComponent<Rigidbody>().velocity.y > 0);
+        Assert.Equal(0, car.body.GetComponent<Rigidbody>().velocity.x, 3);
         car.body.GetComponent<Rigidbody>().velocity = new Vector3(1, 0, 0);
         car.OnBrake();
         Assert.Equal(RigidbodyConstraints.FreezeRotationZ, car.hingeBack.GetComponent<Rigidbody>().constraints);

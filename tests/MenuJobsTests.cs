@@ -263,6 +263,7 @@ public class MenuJobsTests : GameTest
     [Fact]
     public void M19_EveryThirdMainMenuVisitShowsAnInterstitial()
     {
+        System.IO.TextWriter console = System.Console.Out;
         System.IO.StringWriter output = new System.IO.StringWriter();
         System.Console.SetOut(output);
         EngineHost.LoadScene("MainMenuScene");
@@ -270,6 +271,7 @@ public class MenuJobsTests : GameTest
         Assert.Empty(Externs.Requests);
         EngineHost.LoadScene("MainMenuScene");
         EngineHost.Frame();
+        System.Console.SetOut(console);
         NativeRequest request = Assert.Single(Externs.Requests);
         Assert.Equal(new[] { "game" }, request.Keywords);
         Assert.Equal(new System.DateTime(1985, 1, 1), request.Birthday);

@@ -270,7 +270,9 @@ public class RaceTests : GameTest
         Run("hide Car4/Body", "hide Car1/Body");
         Assert.Equal("20 m >>", Text("MetersInFront"));
         Assert.Equal("<< 20 m", Text("MetersInBack"));
-        Run("show Car4/Body");
+        Run("hide Car3/Body");
+        Assert.Equal("10 m >>", Text("MetersInFront"));
+        Run("show Car4/Body", "show Car3/Body");
         Assert.Equal("", Text("MetersInFront"));
         MoveBody("PlayerCar", 31.8f + (Game.gameEndPos - 31.8f) / 2);
         Run("wait 0.1");
@@ -285,16 +287,20 @@ public class RaceTests : GameTest
         StartRace();
         Player.AssignNosThrustValue(1);
         Run("ground on");
+        Vector3 crashPoint = Body("PlayerCar").transform.position;
         Turn("PlayerCar", 180);
-        Run("wait 0.1");
+        Run("wait 0.1", "press Accel");
         Assert.True(Shown("CarCrashParticle(Clone)"));
         Assert.Equal(1, Player.statcrashCount);
         Assert.False(Shown("NosButton") || Game.isPlayerCarRunnable);
         Assert.True(Body("PlayerCar").isKinematic);
-        Run("wait 2");
+        Run("wait 1.8");
+        Assert.Equal(0, ((Vector3)Body("PlayerCar").velocity).magnitude);
+        Run("wait 0.2");
         Assert.True(Game.isPlayerCarRunnable);
         Assert.False(Body("PlayerCar").isKinematic);
         Assert.Equal(0, Body("PlayerCar").transform.eulerAngles.z);
+        Assert.InRange(Body("PlayerCar").transform.position.y - crashPoint.y, 24.5f, 25);
     }
 
     [Fact]

@@ -17,9 +17,10 @@ namespace UnityEngine
         public bool freezeRotation;
         public bool fixedAngle;
 
-        public void AddForce(Vector2 force) { velocity = velocity + force * Time.deltaTime; }
+        // Forces and torque do nothing on a kinematic body.
+        public void AddForce(Vector2 force) { if (!isKinematic) velocity = velocity + force * Time.deltaTime; }
         public void AddRelativeForce(Vector2 force) { AddForce(Transform.Turn(force, transform.eulerAngles.z)); }
-        public void AddTorque(float torque) { angularVelocity += torque * Time.deltaTime; }
+        public void AddTorque(float torque) { if (!isKinematic) angularVelocity += torque * Time.deltaTime; }
 
         internal void Step(float step)
         {
@@ -40,7 +41,13 @@ namespace UnityEngine
         public RigidbodyConstraints constraints;
 
         public void AddForce(Vector3 force) { velocity = velocity + force * Time.deltaTime; }
-        public void AddTorque(float x, float y, float z) { angularVelocity = angularVelocity + new Vector3(x, y, z) * Time.deltaTime; }
+        // The spin's size is kept at most maxAngularVelocity.
+        public void AddTorque(float x, float y, float z)
+        {
+            angularVelocity = angularVelocity + new Vector3(x, y, z) * Time.deltaTime;
+            float size = angularVelocity.magnitude;
+            if (size > maxAngularVelocity) angularVelocity = angularVelocity * (maxAngularVelocity / size);
+        }
         public void AddRelativeTorque(float x, float y, float z) { AddTorque(x, y, z); }
     }
 
