@@ -27,6 +27,7 @@ public class AnimationController : MonoBehaviour
 
     public void StartFadeAnimation(AnimationType fadeAnimType)
     {
+        StopAllCoroutines();
         ShowGameObjects(true);
 
         switch (fadeAnimType)

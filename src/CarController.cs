@@ -145,7 +145,7 @@ public class CarController : MonoBehaviour
 	// Set center of mass co-ordinates
 	private void SetCenterOfMass()
 	{
-		var comOffset = transCenterOfMass.position - body.position;
+		var comOffset = body.InverseTransformPoint(transCenterOfMass.position);
 		body.GetComponent<Rigidbody2D>().centerOfMass = new Vector3(comOffset.x,comOffset.y,comOffset.z);
 	}
 	
@@ -263,7 +263,7 @@ public class CarController : MonoBehaviour
 		{
 			tyreMaxRotSpeed = maxTyreSpeed * HillAccelMultiplierList[gamePlaySceneHandler.carIndex-1];
 		}
-		else 
+		else if(tyreMaxRotSpeed != overtakeTyreMaxRotSpeed)
 		{
 			tyreMaxRotSpeed = maxTyreSpeed;
 		}
@@ -285,7 +285,7 @@ public class CarController : MonoBehaviour
 		{
 			bodyCollidersArr[1].enabled = true;
 		}
-		else
+		else if(tyre == hingeFront)
 		{
 			bodyCollidersArr[1].enabled = false;
 		}
@@ -456,7 +456,7 @@ public class CarController : MonoBehaviour
 	{
 		if(brakePressedTime <= 0.02f)
 		{
-			brakePressedTime = brakePressedTime + Time.fixedDeltaTime;
+			brakePressedTime = brakePressedTime + Time.deltaTime;
 		}
 		else
 		{
@@ -871,6 +871,7 @@ public class CarController : MonoBehaviour
 			if(val >= -20 && val <= 100)
 			{
 				tyreMaxRotSpeed = overtakeTyreMaxRotSpeed;
+				break;
 			}
 			else
 			{

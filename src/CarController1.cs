@@ -78,7 +78,7 @@ public class CarController1 : MonoBehaviour {
 	}
 
 	void SetCenterOfMass() {
-		Vector3 _centerOfMass = transCenterOfMass.position - body.position;
+		Vector3 _centerOfMass = body.InverseTransformPoint(transCenterOfMass.position);
 		body.GetComponent<Rigidbody>().centerOfMass = new Vector3( _centerOfMass.x, _centerOfMass.y, _centerOfMass.z);
 	}
 
@@ -163,8 +163,8 @@ public class CarController1 : MonoBehaviour {
 	/// </summary>
 	void AddNos() {
 		// Degrees to radians, e.g. 0 degrees gives a force of (forwardThrust, 0).
-		double angle = ((body.transform.localEulerAngles.x*Mathf.PI) / 180);
-		Vector3 force = new Vector2(Mathf.Cos((float)angle) * forwardThrust, -Mathf.Sin((float)angle) * forwardThrust); 
+		double angle = ((body.transform.localEulerAngles.z*Mathf.PI) / 180);
+		Vector3 force = new Vector2(Mathf.Cos((float)angle) * forwardThrust, Mathf.Sin((float)angle) * forwardThrust); 
 		body.GetComponent<Rigidbody>().AddForce(force);
 	}
 }

@@ -62,9 +62,9 @@ public class CarController2 : MonoBehaviour {
 	/// 	Car center of mass is assigned to the middle dummy Transform
 	/// </summary>
 	void SetCenterOfMass() {
-		// The offset is taken in world space once at Start, so later moves of the dummy are not
-		// picked up.
-		Vector3 _centerOfMass = transCenterOfMass.position - body.position;
+		// The dummy's position in the body's own space is taken once at Start, so later moves of
+		// the dummy are not picked up.
+		Vector3 _centerOfMass = body.InverseTransformPoint(transCenterOfMass.position);
 		body.GetComponent<Rigidbody>().centerOfMass = new Vector3( _centerOfMass.x, _centerOfMass.y, _centerOfMass.z);
 	}
 

@@ -44,7 +44,7 @@ public class CloudController : MonoBehaviour
 			else
 			{
 				// decide the interval for showing the clouds till the car is not stopped
-				time = rand.Next(minTime,maxTime);
+				time = rand.Next(minTime,maxTime + 1);
 			}
 			yield return new WaitForSeconds(time);
 

@@ -125,10 +125,8 @@ public abstract class DalrorenTouchHandler : MonoBehaviour {
 					}
 				} else {
 					if (touchStarted || touchIsMoving) {
-                        // This runs before OnTouchEnd, so the touchType passed to OnTouchEnd is
-                        // always TouchNormal.
-                        ResetAllVarOnTouchEnd();
                         OnTouchEnd (currMousePos, duration, touchType);
+                        ResetAllVarOnTouchEnd();
 					}
 				}
 			}
@@ -152,8 +150,8 @@ public abstract class DalrorenTouchHandler : MonoBehaviour {
 
                         OnTouchMoved(currMousePos, deltaMove, duration, touchType);
 					} else {
-                        ResetAllVarOnTouchEnd();
                         OnTouchEnd(currMousePos, duration, touchType);
+                        ResetAllVarOnTouchEnd();
 					}
 				}
 			}

@@ -153,8 +153,8 @@ public class GamePlaySceneHandler : BaseSceneHandler
 		int startingPosCount = 0;
 		int randomIndex = 0;
 		int carIndexFromList = 0;
+		var randomGenerator = new System.Random ();
 		for (int i = 1; i <= 4; i++) {
-			var randomGenerator = new System.Random ();
 			randomIndex = randomGenerator.Next (0, listCarIndex.Count);
 			carIndexFromList = listCarIndex [randomIndex];
 			listCarIndex.RemoveAt (randomIndex);

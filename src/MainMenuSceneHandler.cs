@@ -68,9 +68,7 @@ public class MainMenuSceneHandler : BaseSceneHandler {
 				if (currNavList.Count == 1) {
 					backBtn.gameObject.SetActive (false);
 				}
-			} 
-
-			if (currNavList.Count == 0) {
+			} else if (currNavList.Count == 1) {
 				Application.Quit ();
 			}
 		}

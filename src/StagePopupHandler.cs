@@ -35,6 +35,7 @@ public class StagePopupHandler : MonoBehaviour {
 		int i = 0;
 
 		currScrollLength = scrollLength;
+		tk2dScrollArea.ContentLength = currScrollLength;
 		cellsList = new List<GameObject> ();
 		StageCellHandler stageCellHandler = null;
 		GameObject cell = null;

@@ -64,15 +64,15 @@ public class StuntHandler : MonoBehaviour {
 			} else if (rotationStateBackward == 2 && (90 < carController.body.transform.eulerAngles.z && carController.body.transform.eulerAngles.z <= 180)) {
 				rotationStateBackward = 3;
 			} else if (rotationStateBackward == 3 && (0 < carController.body.transform.eulerAngles.z && carController.body.transform.eulerAngles.z <= 90)) {
-				forwardFlips++;
+				backwardFlips++;
 				rotationStateBackward = 0;
 			}
 
 		} else {
-			if (forwardFlips > 0) {
-				gamePlaySceneHandler.OnForwardFlip(forwardFlips, carController.body.GetComponent<Rigidbody2D>().velocity.x, true);
+			if (backwardFlips > 0) {
+				gamePlaySceneHandler.OnForwardFlip(backwardFlips, carController.body.GetComponent<Rigidbody2D>().velocity.x, true);
 			}
-			forwardFlips = 0;
+			backwardFlips = 0;
 			rotationStateBackward = 0;
 		}
 	}
@@ -80,6 +80,7 @@ public class StuntHandler : MonoBehaviour {
 
 	public void ResetFlips(){
 		forwardFlips = 0;
+		backwardFlips = 0;
 		rotationStateBackward = 0;
 	}
 

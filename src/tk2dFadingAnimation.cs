@@ -188,9 +188,8 @@ public class tk2dFadingAnimation : MonoBehaviour {
                 // Fade-in always starts from zero, whatever alpha the elements had, so the first
                 // frame sets them to animStep.
                 c = new Color(1f, 1f, 1f, 0f);
-                // The bound aToSet is 1 at first, then the target of the last text (or last
-                // sprite) handled in the previous frame.
-                while (c.a < aToSet)
+                // Runs until c reaches 1, so every element reaches its own target below.
+                while (c.a < 1f)
                 {
                     yield return new WaitForEndOfFrame();
                     c = c.a + animStep <= 1f ? new Color(c.r, c.g, c.b, c.a + animStep) : new Color(c.r, c.g, c.b, 1f);

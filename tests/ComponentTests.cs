@@ -130,6 +130,12 @@ public class ComponentTests : GameTest
         float pushed = body.velocity.x;
         EngineHost.RunFrames(30);
         Assert.Equal(pushed, body.velocity.x);
+        car.body.Rotate(0, 0, 90);
+        body.velocity = Vector3.zero;
+        car.StartCoroutine(car.AssignNosThrustValue(1));
+        EngineHost.RunFrames(10);
+        Assert.True(body.velocity.y > 1);
+        Assert.Equal(0, body.velocity.x, 3);
     }
 
     [Fact]

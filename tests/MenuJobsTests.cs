@@ -15,16 +15,19 @@ public class MenuJobsTests : GameTest
     [Fact]
     public void M2_PanelsFadeInAndBackOrEscapeStepBack()
     {
-        Run("click Hint");
+        Make("Note", Find("HintPanel")).AddComponent<tk2dTextMesh>().color = new Color(1, 1, 1, 0.5f);
+        Run("click Hint", "wait 1");
         Assert.True(Shown("HintPanel") && Shown("Back"));
         Assert.False(Shown("MainMenuPanel"));
         Assert.NotNull(Find("HintPanel").GetComponent<AlphaModel>());
+        Assert.Equal(1, Find("HintPanel").GetComponent<tk2dSprite>().color.a);
+        Assert.Equal(0.5f, Find("HintPanel/Note").GetComponent<tk2dTextMesh>().color.a);
         Run("click Back");
         Assert.True(Shown("MainMenuPanel"));
         Assert.False(Shown("HintPanel") || Shown("Back"));
         Run("click SelectTheme", "click Theme_1", "key Escape");
         Assert.True(Shown("ThemePanel") && Shown("Back"));
-        Run("key Escape", "key Escape");
+        Run("key Escape");
         Assert.True(Shown("MainMenuPanel"));
         Assert.False(EngineHost.QuitRequested);
         Run("click Quit");

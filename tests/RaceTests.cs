@@ -125,8 +125,13 @@ public class RaceTests : GameTest
         Run("wait 0.1");
         Assert.Equal(100, Player.tyreBurnoutPS.emissionRate);
         Body("PlayerCar").velocity = Vector2.down * 0;
+        string[] opponents = { "Car1", "Car2", "Car3", "Car4" };
+        foreach (string car in opponents) MoveBody(car, 500);
         Run("wait 10");
         Assert.InRange(-Tyre("PlayerCar", "FrontTyre").angularVelocity, 3600, 3607);
+        foreach (string car in opponents) MoveBody(car, 80);
+        Run("wait 1");
+        Assert.InRange(-Tyre("PlayerCar", "FrontTyre").angularVelocity, 3700, 3707);
         Run("release Accel");
         Assert.Equal(0, Player.currInput);
         Assert.Equal(0, Player.tyreBurnoutPS.emissionRate);

@@ -203,7 +203,7 @@ namespace UnityEngine
             return position + Turn(Vector3.Scale(lossyScale, p), eulerAngles.z);
         }
 
-        internal Vector3 InverseTransformPoint(Vector3 p)
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Turn(p - position, -eulerAngles.z), s = lossyScale;
             return new Vector3(Divide(v.x, s.x), Divide(v.y, s.y), Divide(v.z, s.z));
