@@ -679,7 +679,7 @@ public class CarController : MonoBehaviour
 				HideNosParticles();
 				nosGameObj.SetActive(false);
 				CancelInvoke("TurnOffNosSound");
-				Invoke("TurnOffNosSound",(float)0.5);
+				Invoke("TurnOffNosSound",0.5f);
 			}
 		}
 	}

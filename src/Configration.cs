@@ -313,7 +313,7 @@ public class Configration : MonoBehaviour {
 	void SetCarConfiguration(int carId, UpgradeType UpgradeType, int noOfUpgrades, float initialUpgradeValue, float finalUpgradeValue, int initialMoney, float moneyMultiplyer, int moneyMultiplierValue)
 	{
 
-		float upgradeMultiplier = (float)(finalUpgradeValue - initialUpgradeValue ) / (float)noOfUpgrades;
+		float upgradeMultiplier = (finalUpgradeValue - initialUpgradeValue ) / noOfUpgrades;
 		
 		float upgrade_value = initialUpgradeValue;
 		

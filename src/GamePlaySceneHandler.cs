@@ -226,7 +226,7 @@ public class GamePlaySceneHandler : BaseSceneHandler
 		this.gameObject.AddComponent<MainCameraController> ().playerCamera = UnityEngine.Camera.main;
 		mainCamCtrl = this.gameObject.GetComponent<MainCameraController> ();
 		mainCamCtrl.playerCarCtrl = playerCarCtrl;
-		mainCamCtrl.backTyreCollisionHandler = (PlayerTyreCollisionHandler)playerCarCtrl.hingeBack.GetComponent<PlayerTyreCollisionHandler> ();
+		mainCamCtrl.backTyreCollisionHandler = playerCarCtrl.hingeBack.GetComponent<PlayerTyreCollisionHandler> ();
 		mainCamCtrl.playerCarTrans = playerCarBody.transform;
 		mainCamCtrl.carRigidbody = playerCarBody.GetComponent<Rigidbody2D> ();
 		playerCarBody.AddComponent<StuntHandler> ().carController = playerCar.GetComponent<CarController> ();

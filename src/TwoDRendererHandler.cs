@@ -14,7 +14,7 @@ public class TwoDRendererHandler : MonoBehaviour {
 	void Update () {
 		foreach (GameObject cell in cellsArray) {
 			UnityEngine.UI.Image[] imgs = null;
-			float aspectRatio = ((float)Screen.width/(float)Screen.height)/((float)800/(float)480);
+			float aspectRatio = ((float)Screen.width/Screen.height)/(800f/480);
 			float currCellPos = cell.transform.position.x/aspectRatio;
 
 			if (currCellPos <= maxPos && currCellPos >= minPos) { 
