@@ -146,7 +146,7 @@ public class CarController : MonoBehaviour
 	private void SetCenterOfMass()
 	{
 		var comOffset = body.InverseTransformPoint(transCenterOfMass.position);
-		body.GetComponent<Rigidbody2D>().centerOfMass = new Vector3(comOffset.x,comOffset.y,comOffset.z);
+		body.GetComponent<Rigidbody2D>().centerOfMass = comOffset;
 	}
 	
 	// Applies the updrade configration changes
@@ -172,7 +172,6 @@ public class CarController : MonoBehaviour
 		backWJoint.suspension = sus;
 		
 		// Apply car angular velocity
-		float val = config.GetValue(gamePlaySceneHandler.carIndex,Configration.UpgradeType.Flips,(config.GetCartUpgradeIndex(gamePlaySceneHandler.carIndex,Configration.UpgradeType.Flips)));
 		carMaxAngularVelocity = config.GetValue(gamePlaySceneHandler.carIndex,Configration.UpgradeType.Flips,(config.GetCartUpgradeIndex(gamePlaySceneHandler.carIndex,Configration.UpgradeType.Flips)));
 		
 		nosThrustValue = config.GetValue(gamePlaySceneHandler.carIndex,Configration.UpgradeType.Nitro,(config.GetCartUpgradeIndex(gamePlaySceneHandler.carIndex,Configration.UpgradeType.Nitro))) * GamePlaySceneHandler.GAME_SCALE;
@@ -279,8 +278,6 @@ public class CarController : MonoBehaviour
 	
 	void AjustSuspensionBounds(Transform tyre)
 	{
-		Rigidbody2D rigidBody = tyre.GetComponent<Rigidbody2D>();
-		
 		if(tyre.localPosition.y >= 2)
 		{
 			bodyCollidersArr[1].enabled = true;
@@ -815,7 +812,6 @@ public class CarController : MonoBehaviour
 	{
 		
 		float val = 0;
-		float lessest = 0;
 		float nearestBack = -10000000;
 		float neartestFront = 10000000;
 		

@@ -79,7 +79,7 @@ public class CarController1 : MonoBehaviour {
 
 	void SetCenterOfMass() {
 		Vector3 _centerOfMass = body.InverseTransformPoint(transCenterOfMass.position);
-		body.GetComponent<Rigidbody>().centerOfMass = new Vector3( _centerOfMass.x, _centerOfMass.y, _centerOfMass.z);
+		body.GetComponent<Rigidbody>().centerOfMass = _centerOfMass;
 	}
 
 	void SetMaxAngularVelOfCar() {

@@ -65,7 +65,7 @@ public class CarController2 : MonoBehaviour {
 		// The dummy's position in the body's own space is taken once at Start, so later moves of
 		// the dummy are not picked up.
 		Vector3 _centerOfMass = body.InverseTransformPoint(transCenterOfMass.position);
-		body.GetComponent<Rigidbody>().centerOfMass = new Vector3( _centerOfMass.x, _centerOfMass.y, _centerOfMass.z);
+		body.GetComponent<Rigidbody>().centerOfMass = _centerOfMass;
 	}
 
 	void SetMaxAngularVelOfCar() {

@@ -158,7 +158,7 @@ public class CarControllerOpponent : MonoBehaviour {
 	void SetCenterOfMass() {
 		Vector3 _centerOfMass = body.InverseTransformPoint(transCenterOfMass.position);
 		// Rigidbody2D takes a Vector2, so the z part of the offset is dropped.
-		body.GetComponent<Rigidbody2D>().centerOfMass = new Vector3( _centerOfMass.x, _centerOfMass.y, _centerOfMass.z);
+		body.GetComponent<Rigidbody2D>().centerOfMass = _centerOfMass;
 	}
 
 	/// <summary>

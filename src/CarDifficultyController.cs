@@ -42,8 +42,6 @@ public class CarDifficultyController : MonoBehaviour
 
 	public void InitializeDifficultyModel()
 	{
-		float tempMin = initialMinEngine;
-		float tempMax = initialMaxEngine;
 		DiffucultyModel model = null;
 		int maxThemeIndex = config.GetThemeMaxIndex();
 		for(int i = 1; i <= maxThemeIndex;i++)
@@ -67,7 +65,6 @@ public class CarDifficultyController : MonoBehaviour
 			if(model.themeIndex == theme)
 			{
 				float currMaxTorque = model.maxEngine - model.minEngine;
-				int inverseVal = totalStage - (stage - 1);
 				float final = (model.minEngine + ((currMaxTorque/totalStage) * stage)) * difficultyValue;
 
 				//add some difficulty to the engine power

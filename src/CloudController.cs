@@ -83,7 +83,6 @@ public class CloudController : MonoBehaviour
 	// move cloud from right to left
 	IEnumerator MoveClouds(GameObject cloud,float speed,float right,float left)
 	{
-		float currPos = right;
 		while(cloud.transform.position.x >= left && (cloud.transform.position.x
 		   - gameplaySceneHandler.playerCarCtrl.body.position.x) > -leftPos )
 		{

@@ -434,7 +434,6 @@ public class GamePlaySceneHandler : BaseSceneHandler
 
 	public void OnCarFellDown ()
 	{
-		float BodyRot = playerCarCtrl.bodyRigidBody.transform.eulerAngles.z;
 		if (hasFellDown) {
 			var readyForRespawnParticle = GameObject.Instantiate (this.carCrashParticle) as GameObject;
 			readyForRespawnParticle.SetActive (true);

@@ -34,10 +34,9 @@ public class GameStatsHandler : MonoBehaviour
     {
         this.gameObject.SetActive (true);
         CarController playerCar = gameplaySceneHandler.playerCarCtrl;
-        int playerPosition = position;
         int totalCars = playerCar.GetNoOfOpponents ();
 
-        txtPosition.text = "position : " + playerPosition;
+        txtPosition.text = "position : " + position;
         txtPosition.Commit ();
 
         txtFlips.text = "flips : " + playerCar.statflipCount;
@@ -55,7 +54,7 @@ public class GameStatsHandler : MonoBehaviour
         int stars = 0;
         if (totalCars > 3)
         {
-            stars = 4 - playerPosition < 0 ? 0 : 4 - playerPosition;
+            stars = 4 - position < 0 ? 0 : 4 - position;
 
             if (playerCar.GetAppliedNosCount () <= 3 && stars >= 1)
             {

@@ -37,7 +37,6 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour {
 	}
 
 	public void ShowAds(){
-		float timeElapsed = totalTimeSinceStart - timeSinceLastOpened;
 		if (PlayerPrefs.GetInt ("CloseAds", 0) == 0) {
 			if (interstitial != null && interstitial.IsLoaded() && hasRequestedIntersitial) {
 				ShowInterstitial ();

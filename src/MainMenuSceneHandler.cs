@@ -241,7 +241,6 @@ public class MainMenuSceneHandler : BaseSceneHandler {
 			currentTheme = System.Convert.ToInt32 ((touchedGameObj.name.Split (new char[]{ '_' }))[1]);
 
 			int locked = config.GetThemeLockedStatus (currentTheme);
-			int locked1 = config.GetThemeLockedStatus (currentTheme - 1);
 
 			int totalStars = config.GetTotalStars ();
 			int starsRequired = config.GetThemeStarsRequired (currentTheme);
@@ -286,7 +285,6 @@ public class MainMenuSceneHandler : BaseSceneHandler {
 			newCarIndex = System.Convert.ToInt32 ((touchedGameObj.name.Split (new char[]{ '_' }))[1]);
 
 			int locked = config.GetCarLockedStatus (newCarIndex);
-			int locked1 = config.GetCarLockedStatus (newCarIndex - 1);
 
 			int totalStars = config.GetTotalStars ();
 			int starsRequired = config.GetCarTotalGameStars (newCarIndex);
@@ -328,8 +326,7 @@ public class MainMenuSceneHandler : BaseSceneHandler {
 
 	public void OnToggle(tk2dUIToggleButtonGroup toggleBtnGroup){
 
-		string name = string.Empty;
-		name = toggleBtnGroup.ToggleBtns[toggleBtnGroup.SelectedIndex].gameObject.name;
+		string name = toggleBtnGroup.ToggleBtns[toggleBtnGroup.SelectedIndex].gameObject.name;
 
 		if (name.Contains ("Easy")) {
 			config.SetGameDifficultyLevel (0);

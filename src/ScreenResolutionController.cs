@@ -10,7 +10,6 @@ public class ScreenResolutionController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		float width = Screen.width;
 		float height = Screen.height;
 		print ("screen res = " + Screen.width);
 		transform.localScale = new Vector3 (Screen.width/this.width, height/this.height, transform.localScale.z);

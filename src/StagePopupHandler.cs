@@ -43,7 +43,6 @@ public class StagePopupHandler : MonoBehaviour {
 		int noOfStars = -1;
 		int defaultPositionForPageY = 0;
 
-		float x = startPositionTrans.localPosition.x;
 		float y = startPositionTrans.localPosition.y;
 		Vector2 cellPos = (Vector2)startPositionTrans.localPosition;
 		Configration config = new Configration ();

@@ -13,15 +13,12 @@ public class TwoDRendererHandler : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		foreach (GameObject cell in cellsArray) {
-			UnityEngine.UI.Image[] imgs = null;
 			float aspectRatio = ((float)Screen.width/Screen.height)/(800f/480);
 			float currCellPos = cell.transform.position.x/aspectRatio;
 
 			if (currCellPos <= maxPos && currCellPos >= minPos) { 
-				imgs = cell.transform.GetComponentsInChildren<UnityEngine.UI.Image> ();
 				RecursiveCellCalls (cell, true);
 			} else {
-				imgs = cell.transform.GetComponentsInChildren<UnityEngine.UI.Image> ();
 				RecursiveCellCalls (cell,false);
 			}
 		}
