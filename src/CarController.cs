@@ -134,11 +134,11 @@ public class CarController : MonoBehaviour
 		opponentCarGObjsArr = GameObject.FindGameObjectsWithTag("OpponentCar");
 		
 		carCtrlOpponentArr = new CarControllerOpponent[opponentCarGObjsArr.Length];
-		int second = 0;
+		int index = 0;
 		foreach(GameObject carGObj in opponentCarGObjsArr)
 		{
-			carCtrlOpponentArr[second] = carGObj.GetComponent<CarControllerOpponent>();
-			second++;
+			carCtrlOpponentArr[index] = carGObj.GetComponent<CarControllerOpponent>();
+			index++;
 		}
 	}
 	

@@ -49,7 +49,7 @@ public class Configration : MonoBehaviour {
 		
 		SetThemeValue (10, 300000,1,1420);
 
-		string[] maze_string = new string[]{
+		string[] stage_string = new string[]{
 			"1,2,1,1,2,1,2,1,3,2,  1,3,2,4,2,1,4,1,3,2,      1,3,1,2,4,3,5,1,2,5",
 			"2,1,3,2,1,2,3,1,4,1,  2,1,3,6,5,2,4,3,2,1,      6,1,5,2,3,4,1,6,5,1",
 			"2,3,4,3,2,1,2,1,5,3,  6,5,4,3,7,1,6,5,4,3,      7,3,8,1,5,1,6,4,7,3",
@@ -94,14 +94,14 @@ public class Configration : MonoBehaviour {
 		};
 		
 		for (int i = 1; i <= 10; i++) {
-			for (int j = 0; j < maze_string.Length; j++) {
+			for (int j = 0; j < stage_string.Length; j++) {
 				if(j == 0)
 				{
-					SetTerrainValue(i, j + 1, maze_string[j], 0);
+					SetTerrainValue(i, j + 1, stage_string[j], 0);
 				}
 				else
 				{
-					SetTerrainValue(i, j + 1, maze_string[j], 1);
+					SetTerrainValue(i, j + 1, stage_string[j], 1);
 				}
 			}
 		}
