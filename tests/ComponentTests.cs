@@ -11,7 +11,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O1_FpsOverlayShowsFrameTimeAndRate()
+    public void FpsOverlayShowsFrameTimeAndRate()
     {
         Live<FPS>("Fps");
         EngineHost.RunFrames(200);
@@ -19,7 +19,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O2_ScreenResolutionControllerScalesToTheScreen()
+    public void ScreenResolutionControllerScalesToTheScreen()
     {
         Screen.width = 1600;
         Screen.height = 960;
@@ -29,7 +29,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O3_AnimationControllerFadesCanvasGroupsOutAndIn()
+    public void AnimationControllerFadesCanvasGroupsOutAndIn()
     {
         AnimationController controller = Live<AnimationController>("Fader");
         controller.animStep = 0.25f;
@@ -45,7 +45,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O4_TwoDRendererHandlerShowsOnlyCellsInRange()
+    public void TwoDRendererHandlerShowsOnlyCellsInRange()
     {
         TwoDRendererHandler handler = Live<TwoDRendererHandler>("List");
         handler.minPos = -5;
@@ -61,7 +61,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O5_BelvanorScriptTurnsItsCubesADegreeAFrame()
+    public void BelvanorScriptTurnsItsCubesADegreeAFrame()
     {
         BelvanorScript script = Live<BelvanorScript>("Spinner");
         script.cubeArr = new[] { Make("Cube") };
@@ -70,7 +70,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O6_TerrainHandlerSwapsMeshCollidersForVisibilityControl()
+    public void TerrainHandlerSwapsMeshCollidersForVisibilityControl()
     {
         GameObject terrain = Make("Terrain");
         GameObject piece = Make("Piece", Make("TerrainManager", terrain));
@@ -90,7 +90,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O7_PebblesAreThrownAlongTheTerrain()
+    public void PebblesAreThrownAlongTheTerrain()
     {
         GameObject pebble = Make("PebbleTemplate");
         pebble.AddComponent<Rigidbody2D>();
@@ -106,7 +106,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O8_CarController1DrivesGroundedWheelsAndAppliesNitro()
+    public void CarController1DrivesGroundedWheelsAndAppliesNitro()
     {
         CarController1 car = Live<CarController1>("Car");
         car.body = Make("Body", car.gameObject).transform;
@@ -139,7 +139,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O9_CarController2LocksWheelsToBrakeAndReversesWhenSlow()
+    public void CarController2LocksWheelsToBrakeAndReversesWhenSlow()
     {
         CarController2 car = Live<CarController2>("Car");
         car.body = Live<Rigidbody>("Body", car.gameObject).transform;
@@ -172,7 +172,7 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void O10_SceneManagerSwitchesScenesAndSurvivesTheSwitch()
+    public void SceneManagerSwitchesScenesAndSurvivesTheSwitch()
     {
         DalrorenSceneManager manager = Live<DalrorenSceneManager>("DalrorenSceneManager");
         manager.GameObjToDestroy = Find("SceneRoot");

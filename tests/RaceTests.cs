@@ -10,7 +10,7 @@ public class RaceTests : GameTest
     static void Turn(string car, float z) { Find(car + "/Body").transform.eulerAngles = new Vector3(0, 0, z); }
 
     [Fact]
-    public void G1_TheChosenCarAndFourOpponentsAreSetUp()
+    public void TheChosenCarAndFourOpponentsAreSetUp()
     {
         Config.SetCarUpgradeIndex(1, Configration.UpgradeType.Shawks, 3);
         StartRace();
@@ -30,7 +30,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G1_EasyDifficultyWeakensTheOpponentsEngines()
+    public void EasyDifficultyWeakensTheOpponentsEngines()
     {
         Config.SetGameDifficultyLevel(0);
         StartRace();
@@ -46,7 +46,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G2_TutorialPopupPausesTheRaceUntilOk()
+    public void TutorialPopupPausesTheRaceUntilOk()
     {
         OpenUpgrades();
         Run("click Play", "wait 3");
@@ -60,7 +60,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G2_TutorialsComeInOrderAndEachOnlyAsOftenAsItShould()
+    public void TutorialsComeInOrderAndEachOnlyAsOftenAsItShould()
     {
         StartRace();
         TutorialHandler tutorial = Game.tutorialHandler;
@@ -77,7 +77,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G3_CountdownThreeTwoOneThenAllCarsMayRun()
+    public void CountdownThreeTwoOneThenAllCarsMayRun()
     {
         OpenUpgrades();
         Run("click Play", "click OkPopupButton", "wait 1.1");
@@ -95,7 +95,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G4_TerrainIsBuiltFromTheStageStringWithTheThemesSettings()
+    public void TerrainIsBuiltFromTheStageStringWithTheThemesSettings()
     {
         StartRace();
         Assert.Equal(-60, Physics2D.gravity.y);
@@ -114,7 +114,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G5_AccelDrivesTheTyresUpToTheEngineSpeedWithSoundAndDownForce()
+    public void AccelDrivesTheTyresUpToTheEngineSpeedWithSoundAndDownForce()
     {
         StartRace();
         Run("ground on", "press Accel", "wait 0.5");
@@ -138,7 +138,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G5_TyresJamWhenRollingAgainstThePedalAndTheCarSpinsInTheAir()
+    public void TyresJamWhenRollingAgainstThePedalAndTheCarSpinsInTheAir()
     {
         StartRace();
         Run("ground on");
@@ -162,7 +162,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G6_OpponentsAccelerateAndRightThemselvesInTheAir()
+    public void OpponentsAccelerateAndRightThemselvesInTheAir()
     {
         StartRace();
         Run("ground on", "wait 0.5");
@@ -178,7 +178,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G6_OpponentsSpeedUpWhenLeftBehindAndEaseOffAhead()
+    public void OpponentsSpeedUpWhenLeftBehindAndEaseOffAhead()
     {
         StartRace();
         CarControllerOpponent car = Opponent("Car1");
@@ -196,7 +196,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G6_OpponentNitroConfigurationAndTyreJam()
+    public void OpponentNitroConfigurationAndTyreJam()
     {
         StartRace();
         CarControllerOpponent car = Opponent("Car2");
@@ -218,7 +218,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G7_WholeTurnsInTheAirAreCountedOnLanding()
+    public void WholeTurnsInTheAirAreCountedOnLanding()
     {
         StartRace();
         Run("ground on", "press Accel", "ground off", "wait 2.5", "release Accel", "wait 3", "ground on", "wait 0.1");
@@ -230,7 +230,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G7_OnlyAFullTurnEitherWayCounts()
+    public void OnlyAFullTurnEitherWayCounts()
     {
         StartRace();
         Run("ground off");
@@ -251,7 +251,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G8_NitroPushesTheCarWhileTheBarDrains()
+    public void NitroPushesTheCarWhileTheBarDrains()
     {
         StartRace();
         Run("ground on");
@@ -268,7 +268,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G9_HudShowsPositionProgressAndHiddenOpponentsAndTheCameraFollows()
+    public void HudShowsPositionProgressAndHiddenOpponentsAndTheCameraFollows()
     {
         StartRace();
         Assert.Equal("3", Text("PositionText"));
@@ -287,7 +287,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G10_LandingUpsideDownCrashesAndRespawnsAfterTwoSeconds()
+    public void LandingUpsideDownCrashesAndRespawnsAfterTwoSeconds()
     {
         StartRace();
         Player.AssignNosThrustValue(1);
@@ -309,7 +309,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G10_OnlyAnUpsideDownBodyOnTheGroundIsACrash()
+    public void OnlyAnUpsideDownBodyOnTheGroundIsACrash()
     {
         StartRace();
         Run("ground off");
@@ -324,7 +324,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G11_FinishShowsTheResultPaysAndUnlocksTheNextStage()
+    public void FinishShowsTheResultPaysAndUnlocksTheNextStage()
     {
         StartRace();
         MoveBody("PlayerCar", 100);
@@ -346,7 +346,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G11_FourthPlaceEarnsNoStarAndOnlyAStarGainIsAdded()
+    public void FourthPlaceEarnsNoStarAndOnlyAStarGainIsAdded()
     {
         Config.SetStarsValue(1, 1, 3);
         Config.SetTotalStars(3);
@@ -359,7 +359,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G11_OpponentsStopAtTheLineAndTheEndWallFreezesCars()
+    public void OpponentsStopAtTheLineAndTheEndWallFreezesCars()
     {
         StartRace();
         Run("trigger FinishLine Car1");
@@ -374,7 +374,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G12_PauseResumeAndEscape()
+    public void PauseResumeAndEscape()
     {
         StartRace();
         Run("click PauseButton");
@@ -390,7 +390,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G12_RestartMainMenuHideCarAndApplicationPause()
+    public void RestartMainMenuHideCarAndApplicationPause()
     {
         StartRace();
         Run("pause off");
@@ -405,7 +405,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void G13_CloudsDriftAcross()
+    public void CloudsDriftAcross()
     {
         StartRace();
         Run("wait 1");
