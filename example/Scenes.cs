@@ -243,7 +243,7 @@ public static class Scenes
         GameObject root = Obj("SceneRoot", null);
         GamePlaySceneHandler game = root.AddComponent<GamePlaySceneHandler>();
         Configration config = root.AddComponent<Configration>();
-        CarDifficultyController difficulty = root.AddComponent<CarDifficultyController>();
+        root.AddComponent<CarDifficultyController>();
         game.admobHandler = root.AddComponent<GoogleMobileAdsDemoScript>();
         TutorialHandler tutorial = root.AddComponent<TutorialHandler>();
         tutorial.config = config;
